@@ -12,7 +12,7 @@ public class CoworkerMonster : MonoBehaviour
     public float speedFast;
     public float speedChangeDelayMin = 2;
     public float speedChangeDelayMax = 2.5f;
-    public CharcoalPostProcessing charcoalFX;
+    public Charcoal_StepByStep charcoalFX;
     private float lastSpeedChangeTime;
     private float speedChangeDelay;
 

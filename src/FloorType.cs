@@ -1,0 +1,8 @@
+public enum FloorType
+{
+    metalThin,
+    metalThick,
+    stone,
+    liquid,
+    wood
+}

@@ -150,6 +150,8 @@ public static class Level
         toPlayer.switchChar = butcher;
         toPlayer.newChar = player;
         butcher.onCharacterActivate.AddListener(toPlayer.Switch);
+        Transform playerMark = Make("PlayerMark", Vector3.zero).transform;
+        butcher.onCharacterDeactivate.AddListener(() => player.MoveToMark(playerMark));
 
         // Sounds and scene life.
         GameObject room = Make("Room", new Vector3(0, 2, 5), layer: 2);

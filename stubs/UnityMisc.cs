@@ -155,7 +155,11 @@ namespace UnityEngine
         private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
         public Shader shader;
         public Material(Shader shader) { this.shader = shader; name = shader?.name; }
-        public Material(Material source) : this(source.shader) => properties = new Dictionary<string, object>(source.properties);
+        public Material(Material source) : this(source.shader)
+        {
+            name = source.name;
+            properties = new Dictionary<string, object>(source.properties);
+        }
 
         private T Get<T>(string key) => properties.TryGetValue(key, out object v) ? (T)v : default;
         public void SetColor(string key, Color c) => properties[key] = c;

@@ -10,17 +10,9 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static readonly Vector2 zero = new(0, 0), one = new(1, 1);
-        public float magnitude => Sqrt(x * x + y * y);
-        public Vector2 normalized => magnitude > 1e-5f ? this / magnitude : zero;
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
+        public static readonly Vector2 zero = new(0, 0);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.x - b.x, a.y - b.y);
         public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => a * d;
-        public static Vector2 operator /(Vector2 a, float d) => new(a.x / d, a.y / d);
-        public static bool operator ==(Vector2 a, Vector2 b) => a.x == b.x && a.y == b.y;
-        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
-        public static implicit operator Vector3(Vector2 v) => new(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
         public override string ToString() => Invariant($"({x:F2}, {y:F2})");
     }
@@ -30,7 +22,7 @@ namespace UnityEngine
         public float x, y, z;
         public Vector3(float x, float y, float z = 0) { this.x = x; this.y = y; this.z = z; }
         public static readonly Vector3 zero = new(0, 0), one = new(1, 1, 1), up = new(0, 1), down = new(0, -1),
-            forward = new(0, 0, 1), back = new(0, 0, -1), right = new(1, 0), left = new(-1, 0);
+            forward = new(0, 0, 1), right = new(1, 0);
         internal N.Vector3 n => new(x, y, z);
         internal static Vector3 V(N.Vector3 v) => new(v.X, v.Y, v.Z);
         public float sqrMagnitude => x * x + y * y + z * z;
@@ -41,7 +33,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) => V(a.n - b.n);
         public static Vector3 operator -(Vector3 a) => V(-a.n);
         public static Vector3 operator *(Vector3 a, float d) => V(a.n * d);
-        public static Vector3 operator *(float d, Vector3 a) => V(a.n * d);
         public static Vector3 operator /(Vector3 a, float d) => V(a.n / d);
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
@@ -49,9 +40,6 @@ namespace UnityEngine
         public override int GetHashCode() => HashCode.Combine(x, y, z);
         public static float Dot(Vector3 a, Vector3 b) => N.Vector3.Dot(a.n, b.n);
         public static Vector3 Cross(Vector3 a, Vector3 b) => V(N.Vector3.Cross(a.n, b.n));
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Clamp01(t);
-        public static Vector3 Scale(Vector3 a, Vector3 b) => V(a.n * b.n);
         public static Vector3 Min(Vector3 a, Vector3 b) => V(N.Vector3.Min(a.n, b.n));
         public static Vector3 Max(Vector3 a, Vector3 b) => V(N.Vector3.Max(a.n, b.n));
         public static Vector3 Project(Vector3 v, Vector3 n) => n.sqrMagnitude < Epsilon ? zero : n * (Dot(v, n) / n.sqrMagnitude);
@@ -77,7 +65,6 @@ namespace UnityEngine
         public static Quaternion Inverse(Quaternion q) => Q(N.Quaternion.Inverse(q.n));
         public static Quaternion operator *(Quaternion a, Quaternion b) => Q(a.n * b.n);
         public static Vector3 operator *(Quaternion q, Vector3 v) => Vector3.V(N.Vector3.Transform(v.n, q.n));
-        public static float Angle(Quaternion a, Quaternion b) { float d = Abs(N.Quaternion.Dot(a.n, b.n)); return d > 1 - 1e-6f ? 0 : Acos(Min(d, 1)) * 2 * Rad2Deg; }
 
         public Vector3 eulerAngles
         {
@@ -104,15 +91,6 @@ namespace UnityEngine
             var u = Vector3.Cross(f, r);
             return Q(N.Quaternion.CreateFromRotationMatrix(new(r.x, r.y, r.z, 0, u.x, u.y, u.z, 0, f.x, f.y, f.z, 0, 0, 0, 0, 1)));
         }
-
-        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
-        {
-            Vector3 a = from.normalized, axis = Vector3.Cross(a, to.normalized);
-            if (axis.sqrMagnitude < 1e-10f) axis = Vector3.ProjectOnPlane(Abs(a.x) < 0.9f ? Vector3.right : Vector3.up, a);
-            return AngleAxis(Vector3.Angle(from, to), axis);
-        }
-
-        public override string ToString() => Invariant($"({x:F5}, {y:F5}, {z:F5}, {w:F5})");
     }
 
     // Holds the transpose of Unity's column-vector matrix, so System.Numerics' row-vector math applies directly.
@@ -121,11 +99,8 @@ namespace UnityEngine
         N.Matrix4x4 n;
         Matrix4x4(N.Matrix4x4 n) => this.n = n;
         public float this[int row, int col] { get => n[col, row]; set => n[col, row] = value; }
-        public static readonly Matrix4x4 identity = new(N.Matrix4x4.Identity);
         public Matrix4x4 inverse => N.Matrix4x4.Invert(n, out var i) ? new(i) : default;
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) => new(b.n * a.n);
-        public Vector3 MultiplyPoint(Vector3 v) { var r = N.Vector4.Transform(v.n, n); return new Vector3(r.X, r.Y, r.Z) / r.W; }
-        public Vector3 MultiplyVector(Vector3 v) => Vector3.V(N.Vector3.TransformNormal(v.n, n));
         public static Matrix4x4 Scale(Vector3 s) => new(N.Matrix4x4.CreateScale(s.n));
         public static Matrix4x4 TRS(Vector3 p, Quaternion q, Vector3 s) =>
             new(N.Matrix4x4.CreateScale(s.n) * N.Matrix4x4.CreateFromQuaternion(q.n) * N.Matrix4x4.CreateTranslation(p.n));
@@ -143,31 +118,21 @@ namespace UnityEngine
     {
         public const float PI = MathF.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI, Epsilon = float.Epsilon, Infinity = float.PositiveInfinity;
         public static float Sin(float f) => MathF.Sin(f);
-        public static float Cos(float f) => MathF.Cos(f);
         public static float Tan(float f) => MathF.Tan(f);
-        public static float Asin(float f) => MathF.Asin(f);
         public static float Acos(float f) => MathF.Acos(f);
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
         public static float Sqrt(float f) => MathF.Sqrt(f);
         public static float Pow(float f, float p) => MathF.Pow(f, p);
         public static float Abs(float f) => MathF.Abs(f);
-        public static int Abs(int i) => Math.Abs(i);
         public static float Min(float a, float b) => MathF.Min(a, b);
-        public static int Min(int a, int b) => Math.Min(a, b);
         public static float Max(float a, float b) => MathF.Max(a, b);
-        public static int Max(int a, int b) => Math.Max(a, b);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float MoveTowards(float a, float b, float d) => Abs(b - a) <= d ? b : a + Sign(b - a) * d;
         public static float Floor(float f) => MathF.Floor(f);
-        public static float Ceil(float f) => MathF.Ceiling(f);
-        public static int FloorToInt(float f) => (int)MathF.Floor(f);
         public static int RoundToInt(float f) => (int)MathF.Round(f);
         public static float Sign(float f) => f >= 0 ? 1 : -1;
-        public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8);
-        public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
     }
 
     public struct Color
@@ -175,7 +140,7 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static readonly Color red = new(1, 0, 0), green = new(0, 1, 0), blue = new(0, 0, 1),
-            white = new(1, 1, 1), black = new(0, 0, 0), clear = new(0, 0, 0, 0);
+            white = new(1, 1, 1);
         public override string ToString() => Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
     }
 
@@ -183,7 +148,6 @@ namespace UnityEngine
     {
         public byte r, g, b, a;
         public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public static implicit operator Color(Color32 c) => new(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         public static implicit operator Color32(Color c) => new(B(c.r), B(c.g), B(c.b), B(c.a));
         static byte B(float f) => (byte)MathF.Round(Clamp01(f) * 255);
     }
@@ -192,13 +156,6 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public float xMin => x;
-        public float yMin => y;
-        public float xMax => x + width;
-        public float yMax => y + height;
-        public Vector2 center => new(x + width / 2, y + height / 2);
-        public Vector2 size => new(width, height);
-        public bool Contains(Vector2 p) => p.x >= x && p.x < xMax && p.y >= y && p.y < yMax;
     }
 
     public struct Bounds
@@ -226,7 +183,5 @@ namespace UnityEngine
             distance = t0 <= t1 ? t0 : 0;
             return t0 <= t1;
         }
-
-        public override string ToString() => $"Center: {center}, Extents: {extents}";
     }
 }

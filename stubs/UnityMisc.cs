@@ -169,9 +169,7 @@ namespace UnityEngine
         public void SetInt(string key, int i) => properties[key] = i;
         public int GetInt(string key) => Get<int>(key);
         public void SetTexture(string key, Texture t) => properties[key] = t;
-        public Texture GetTexture(string key) => Get<Texture>(key);
         public void SetTextureOffset(string key, Vector2 offset) => properties[key + "_ST"] = offset;
-        public Vector2 GetTextureOffset(string key) => Get<Vector2>(key + "_ST");
     }
 
     public class Renderer : Component
@@ -255,8 +253,7 @@ namespace UnityEngine
     public enum CursorLockMode
     {
         None,
-        Locked,
-        Confined
+        Locked
     }
 
     public static class Cursor

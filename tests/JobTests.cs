@@ -247,8 +247,15 @@ public class JobTests : LevelTest
         while (fx.step < 9)
         {
             Run("0.1");
-            passes[fx.step] = Graphics.screenMaterial.shader.name;
+            Material pass = Graphics.screenMaterial;
+            passes[fx.step] = pass.shader.name;
+            if (fx.step > 1 && fx.step < 8)
+            {
+                Assert.Equal(fx.step, pass.GetInt("_Step"));
+                Assert.Equal(fx.xCutoff, pass.GetFloat("_XCutoff"));
+            }
         }
+        Assert.Equal(fx.paperStrength, Graphics.screenMaterial.GetFloat("_Strength"));
         Assert.Equal(Enumerable.Range(1, 9), passes.Keys.OrderBy(k => k));
         Assert.Equal("Hidden/CharcoalStepOne", passes[1]);
         Assert.Equal("Hidden/CharcoalStepTwo", passes[4]);

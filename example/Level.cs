@@ -39,8 +39,9 @@ public static class Level
     {
         UIGlyphLookup lookup = SetUpInput();
 
-        GameObject floor = Make("Floor", new Vector3(0, -0.5f, 5), tag: "Wood", layer: Ground);
-        Box(floor, new Vector3(20, 1, 20));
+        GameObject floor = Make("Floor", new Vector3(0, -0.5f, 7), tag: "Wood", layer: Ground);
+        Box(floor, new Vector3(20, 1, 16));
+        Box(Make("Poolside", new Vector3(0, -0.5f, -3), layer: Ground), new Vector3(20, 1, 4));
         GameObject grate = Make("Grate", new Vector3(0, -0.5f, 20), tag: "MetalThin", layer: Ground);
         Box(grate, new Vector3(20, 1, 10));
 

@@ -76,7 +76,7 @@ namespace UnityEngine
 
         internal Component GetComponent(Type t) => components.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.destroyed);
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault(c => !(c as Object).destroyed);
-        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
+        public T[] GetComponents<T>() => components.OfType<T>().Where(c => !(c as Object).destroyed).ToArray();
         public bool CompareTag(string t) => tag == t;
 
         public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);

@@ -33,8 +33,7 @@ public class JobTests : LevelTest
     {
         string wood = Run("0.1", "1 MoveZ=1");
         string grate = Run("3 MoveZ=1");
-        GameObject.Find("Grate").tag = "Untagged";
-        string stone = Run("1 MoveZ=1");
+        string stone = Run("5.5 MoveZ=-1");
         Assert.Contains("StepsWood: step_wood_", wood);
         Assert.DoesNotContain("step_metalthin", wood);
         Assert.Contains("StepsMetalThin: step_metalthin_", grate);

@@ -378,9 +378,9 @@ public static class Level
     /// <summary>Sets a private [SerializeField] field, as the scene's saved data does.</summary>
     private static void Set(object target, string field, object value)
     {
-        System.Type type = target.GetType();
-        while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null)
-            type = type.BaseType;
-        type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        FieldInfo info = null;
+        for (System.Type type = target.GetType(); info == null; type = type.BaseType)
+            info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+        info.SetValue(target, value);
     }
 }

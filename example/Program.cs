@@ -56,8 +56,9 @@ public static class Program
                 reset = true;
                 continue;
             }
-            pad |= token.StartsWith("pad:");
-            string[] pair = token.Substring(token.StartsWith("pad:") ? 4 : 0).Split('=');
+            bool fromPad = token.StartsWith("pad:");
+            pad |= fromPad;
+            string[] pair = token.Substring(fromPad ? 4 : 0).Split('=');
             values[pair[0]] = pair.Length > 1 ? Number(pair[1]) : 1;
         }
         if (reset) CrossPlatformInputManager.SetButtonDown("ResetObject");

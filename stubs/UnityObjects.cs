@@ -50,7 +50,7 @@ namespace UnityEngine
         {
             if (value == activeSelf) return;
             bool was = activeInHierarchy;
-            if (!value) Engine.SendToHierarchy(this, "OnDisable", true);
+            if (!value) Engine.SendToHierarchy(this, "OnDisable");
             activeSelf = value;
             if (value && !was && activeInHierarchy && !Engine.loading) Engine.AwakeHierarchy(this);
         }
@@ -247,8 +247,7 @@ namespace UnityEngine
         /// <summary>Destroys every object and puts time, input and saved settings back to a fresh start.</summary>
         public static void Reset()
         {
-            foreach (var g in objects.ToList()) DestroyNow(g);
-            coroutines.Clear();
+            Clear();
             destroyQueue.Clear();
             Time.time = Time.deltaTime = 0;
             Time.frameCount = 0;
@@ -299,9 +298,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void SendToHierarchy(GameObject g, string message, bool onlyActive)
+        internal static void SendToHierarchy(GameObject g, string message)
         {
-            foreach (var c in Hierarchy(g).Where(o => !onlyActive || o.activeInHierarchy).SelectMany(o => o.components).OfType<Behaviour>().ToList())
+            foreach (var c in Hierarchy(g).Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<Behaviour>().ToList())
                 if (c.awoken && c.enabled) Send(c, message);
         }
 
@@ -343,7 +342,7 @@ namespace UnityEngine
             if (o.destroyed) return;
             if (o is GameObject g)
             {
-                if (g.activeInHierarchy) SendToHierarchy(g, "OnDisable", true);
+                if (g.activeInHierarchy) SendToHierarchy(g, "OnDisable");
                 g.transform.parent?.children.Remove(g.transform);
                 foreach (var h in Hierarchy(g).ToList())
                 {
@@ -360,10 +359,15 @@ namespace UnityEngine
             o.destroyed = true;
         }
 
-        internal static void Load(Action build)
+        private static void Clear()
         {
             foreach (var g in objects.ToList()) DestroyNow(g);
             coroutines.Clear();
+        }
+
+        internal static void Load(Action build)
+        {
+            Clear();
             loading = true;
             try
             {

@@ -34,7 +34,11 @@ public static class Program
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0 || words[0].StartsWith("#")) return line;
         if (words[0] == "click")
+        {
+            // As in Unity, a click reaches a button in a frame's EventSystem update, after its Start calls.
+            Play(Time.frameStep, Array.Empty<string>());
             Click(words[1], words.Length > 3 ? new Vector2(Number(words[2]), Number(words[3])) : (Vector2?)null);
+        }
         else if (words[0] == "slide")
             Level.slider.value = Number(words[1]);
         else

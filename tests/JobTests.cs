@@ -120,6 +120,8 @@ public class JobTests : LevelTest
     [Fact]
     public void Main_menu_frees_the_cursor_until_Play_and_its_buttons_work()
     {
+        Assert.Contains("menu=False cursor=Locked/hidden", Run("click Play"));
+        Program.Start();
         string menu = Run("0.1 Pause", "click Play 250 200", "click Help");
         Assert.False(Manager.pauseManager.paused);
         Assert.True(Manager.inMenu);
@@ -127,12 +129,7 @@ public class JobTests : LevelTest
         Assert.True(Cursor.visible);
         Assert.Contains("click on Play refused", menu);
         Assert.Contains("open https://social.example/exampleartist", menu);
-        Run("click Play", "0.1");
-        Assert.False(Manager.inMenu);
-        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
-        Assert.False(Cursor.visible);
-        Program.Start();
-        Run("0.02", "click Quit");
+        Run("click Quit");
         Assert.True(Application.isQuitting);
     }
 

@@ -103,7 +103,8 @@ public static class Program
             Console.WriteLine("click on " + name + " refused");
     }
 
-    private static float Signed(float angle) => angle > 180 ? angle - 360 : angle;
+    /// <summary>An angle from 0..360 as -180..180.</summary>
+    public static float Signed(float angle) => angle > 180 ? angle - 360 : angle;
 
     public static string State()
     {

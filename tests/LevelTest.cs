@@ -42,9 +42,8 @@ public abstract class LevelTest
         return output.ToString();
     }
 
-    protected static float Yaw => Signed(Cam.eulerAngles.y);
-    protected static float Pitch => Signed(Cam.eulerAngles.x);
-    protected static float Signed(float angle) => angle > 180 ? angle - 360 : angle;
+    protected static float Yaw => Program.Signed(Cam.eulerAngles.y);
+    protected static float Pitch => Program.Signed(Cam.eulerAngles.x);
     protected static bool PromptShown => Level.promptText.gameObject.activeInHierarchy;
 
     protected static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();

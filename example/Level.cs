@@ -119,6 +119,7 @@ public static class Level
         Set(interaction, "distance", 2.5f);
         Set(interaction, "fov", 30f);
         Set(interaction, "interactLayers", (LayerMask)(1 << Interact));
+        Set(interaction, "blockLayers", (LayerMask)(1 << Ground));
         Set(interaction, "lookDownCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
         Set(interaction, "field", new CharacterInteraction.InteractField { prompt = promptText, glyph = glyph });
         interaction.fpsHands = handsAnim;

@@ -4,18 +4,17 @@ using UnityEngine.UI;
 public class AlphaButtonClickMask : MonoBehaviour, ICanvasRaycastFilter
 {
     protected Image _image;
+    private bool useDefaultRaycasting;
 
     /// <summary>
     /// Runs once. GetPixels32 throws UnityException when the texture is not readable. A problem is
-    /// only logged, and raycasts still go through IsRaycastLocationValid.
+    /// logged, and raycasts then accept the whole rect.
     /// </summary>
     public void Start()
     {
         _image = gameObject.GetComponent<Image>();
 
         var texture = _image.sprite.texture;
-
-        bool useDefaultRaycasting = false;
 
         if (texture != null)
         {
@@ -46,6 +45,8 @@ public class AlphaButtonClickMask : MonoBehaviour, ICanvasRaycastFilter
     /// </summary>
     public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
     {
+        if (useDefaultRaycasting) return true;
+
         Vector2 local;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(_image.rectTransform, sp, eventCamera, out local);
 

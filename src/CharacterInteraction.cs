@@ -68,8 +68,8 @@ public class CharacterInteraction : MonoBehaviour
         }
 
         // A direct ray hit is taken first, but a target found by the sphere pass below replaces
-        // it.
-        if (Physics.Raycast(gaze.position, gaze.forward, out hit, dist, interactLayers))
+        // it. Nothing on blockLayers may stand in front of the hit.
+        if (Physics.Raycast(gaze.position, gaze.forward, out hit, dist, interactLayers) && !Physics.Linecast(gaze.position, hit.point, blockLayers))
         {
             UpdateTarget(hit.collider, input);
             prompted = true;
@@ -102,9 +102,9 @@ public class CharacterInteraction : MonoBehaviour
             for (int i = 0; i < applicable.Count; i++)
             {
                 Vector3 closest = applicable[i].ClosestPointOnBounds(gaze.position);
-                // A candidate is taken only if the linecast hits nothing on interactLayers and it
-                // is tagged Interactable.
-                if (!Physics.Linecast(gaze.position, closest, out hit, interactLayers) && applicable[i].CompareTag("Interactable"))
+                // A candidate is taken only if the linecast hits nothing on blockLayers and it is
+                // tagged Interactable.
+                if (!Physics.Linecast(gaze.position, closest, out hit, blockLayers) && applicable[i].CompareTag("Interactable"))
                 {
                     UpdateTarget(applicable[i], input);
                     prompted = true;

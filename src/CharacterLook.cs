@@ -25,16 +25,16 @@ public class CharacterLook : MonoBehaviour
     void Start()
     {
         if (sens == 0) UpdateSens();
-        // Yaw starts from the current heading relative to the parent, so the first CamUpdate
-        // doesn't snap.
-        rotX = Vector3.SignedAngle(transform.parent.forward, transform.forward, transform.up);
+        // Yaw starts from the current heading relative to the parent (the world without one), so
+        // the first CamUpdate doesn't snap.
+        rotX = Vector3.SignedAngle(transform.parent != null ? transform.parent.forward : Vector3.forward, transform.forward, transform.up);
         up = transform.parent != null ? transform.parent.up : transform.up;
     }
 
     public void SetRotation(Vector3 forward)
     {
         transform.forward = forward;
-        rotX = Vector3.SignedAngle(transform.parent.forward, transform.forward, transform.up);
+        rotX = Vector3.SignedAngle(transform.parent != null ? transform.parent.forward : Vector3.forward, transform.forward, transform.up);
     }
 
     public static void UpdateSens()
@@ -63,6 +63,6 @@ public class CharacterLook : MonoBehaviour
         // Yaw turns this transform and pitch turns vertLook; pitch is subtracted, so upward input
         // looks up.
         transform.localRotation = Quaternion.AngleAxis(rotX, Vector3.up);
-        vertLook.localRotation = Quaternion.Euler(rotY, vertLook.localRotation.y, vertLook.localRotation.z);
+        vertLook.localRotation = Quaternion.Euler(rotY, vertLook.localEulerAngles.y, vertLook.localEulerAngles.z);
     }
 }

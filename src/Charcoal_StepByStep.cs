@@ -139,6 +139,11 @@ public class Charcoal_StepByStep : MonoBehaviour
 
 		if (charcoalTex == null || charcoalTex.width != source.width || charcoalTex.height != source.height)
         {
+			if (charcoalTex != null)
+			{
+				Destroy(charcoalTex);
+				Destroy(tempRT);
+			}
 			charcoalTex = new RenderTexture(source);
 			tempRT = new RenderTexture(source); // for temp results    
 

@@ -56,8 +56,9 @@ public class HeldItem : MonoBehaviour, ICInteractable
 
     public void Drop(CharacterInteraction c)
     {
-        // Drop only clears the slot and never reactivates the object.
+        // Drop clears the slot; the object shows again only with activateOnDrop.
         c.item = null;
+        if (activateOnDrop) gameObject.SetActive(true);
     }
 
     /// <summary>

@@ -80,6 +80,8 @@ namespace UnityEngine
             return Raycast(start, end - start, out hitInfo, length, layerMask) && hitInfo.distance < length - 1e-4f;
         }
 
+        public static bool Linecast(Vector3 start, Vector3 end, int layerMask) => Linecast(start, end, out _, layerMask);
+
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) =>
             OnLayers(layerMask).Where(c => c.bounds.SqrDistance(position) <= radius * radius).ToArray();
 

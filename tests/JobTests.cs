@@ -67,8 +67,21 @@ public class JobTests : LevelTest
         Run("0.9 LookX=-4");
         Assert.False(PromptShown);
         Run("0.9 LookX=4", "0.1 Interact");
-        Assert.Equal("Meat", hands.item.name);
-        Assert.False(hands.item.gameObject.activeSelf);
+        HeldItem meat = hands.item;
+        Assert.Equal("Meat", meat.name);
+        Assert.False(meat.gameObject.activeSelf);
+        // Another item picked up drops the meat, which shows again with activateOnDrop.
+        meat.activateOnDrop = true;
+        GameObject bone = new GameObject("Bone") { tag = "Interactable", layer = Level.Interact };
+        bone.transform.position = new Vector3(2.5f, 1.4f, 0);
+        bone.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+        bone.AddComponent<HeldItem>();
+        Run("0.02", "0.1 Interact", "0.02");
+        Assert.Equal("Bone", hands.item.name);
+        Assert.True(meat.gameObject.activeSelf);
+        Run("0.1 Interact");
+        Assert.Same(meat, hands.item);
+        Assert.False(bone.activeSelf);
         Assert.Equal(0, hands.fpsHands.GetInteger("ItemType"));
         Assert.True(hands.itemModels[0].activeSelf);
         hands.fpsHands.ResetTrigger("PickUp");
@@ -176,6 +189,15 @@ public class JobTests : LevelTest
         Assert.Same(Level.player, Manager.activeCharacter);
         Assert.Equal("ButcherFace", butcher.face.material.name);
         Assert.Equal(0, Yaw, 2);
+        // A locked look at the top of the scene keeps its heading.
+        GameObject booth = new GameObject("Booth");
+        GameObject boothView = new GameObject("BoothView");
+        boothView.transform.SetParent(booth.transform);
+        booth.transform.rotation = Quaternion.Euler(0, 90, 0);
+        booth.AddComponent<CharacterLook>().vertLook = boothView.transform;
+        Level.player.RequestCharacterSwitch(booth.AddComponent<CI_LockedLook>());
+        Run("0.02");
+        Assert.Equal(90, Yaw, 2);
     }
 
     [Fact]

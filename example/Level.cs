@@ -324,7 +324,7 @@ public static class Level
         return sprite;
     }
 
-    private static GameObject Make(string name, Vector3 position, GameObject parent = null, string tag = "Untagged", int layer = 0, bool active = true)
+    public static GameObject Make(string name, Vector3 position, GameObject parent = null, string tag = "Untagged", int layer = 0, bool active = true)
     {
         var g = new GameObject(name) { tag = tag, layer = layer };
         if (parent != null) g.transform.SetParent(parent.transform);
@@ -333,14 +333,14 @@ public static class Level
         return g;
     }
 
-    private static GameObject Interactable(string name, Vector3 position)
+    public static GameObject Interactable(string name, Vector3 position)
     {
         GameObject g = Make(name, position, tag: "Interactable", layer: Interact);
         Box(g, new Vector3(0.4f, 0.4f, 0.4f));
         return g;
     }
 
-    private static BoxCollider Box(GameObject g, Vector3 size)
+    public static BoxCollider Box(GameObject g, Vector3 size)
     {
         BoxCollider box = g.AddComponent<BoxCollider>();
         box.size = size;

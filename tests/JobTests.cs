@@ -72,9 +72,7 @@ public class JobTests : LevelTest
         Assert.False(meat.gameObject.activeSelf);
         // Another item picked up drops the meat, which shows again with activateOnDrop.
         meat.activateOnDrop = true;
-        GameObject bone = new GameObject("Bone") { tag = "Interactable", layer = Level.Interact };
-        bone.transform.position = new Vector3(2.5f, 1.4f, 0);
-        bone.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+        GameObject bone = Level.Interactable("Bone", new Vector3(2.5f, 1.4f, 0));
         bone.AddComponent<HeldItem>();
         Run("0.02", "0.1 Interact", "0.02");
         Assert.Equal("Bone", hands.item.name);
@@ -190,9 +188,8 @@ public class JobTests : LevelTest
         Assert.Equal("ButcherFace", butcher.face.material.name);
         Assert.Equal(0, Yaw, 2);
         // A locked look at the top of the scene keeps its heading.
-        GameObject booth = new GameObject("Booth");
-        GameObject boothView = new GameObject("BoothView");
-        boothView.transform.SetParent(booth.transform);
+        GameObject booth = Level.Make("Booth", Vector3.zero);
+        GameObject boothView = Level.Make("BoothView", Vector3.zero, booth);
         booth.transform.rotation = Quaternion.Euler(0, 90, 0);
         booth.AddComponent<CharacterLook>().vertLook = boothView.transform;
         Level.player.RequestCharacterSwitch(booth.AddComponent<CI_LockedLook>());

@@ -11,9 +11,8 @@ public class RuleTests : LevelTest
         Run("0.8 LookX=4");
         Assert.True(PromptShown);
         // A wall between blocks the target, off centre and dead ahead.
-        GameObject wall = new GameObject("Wall") { layer = Level.Ground };
-        wall.transform.position = new Vector3(1, 1.5f, 0);
-        wall.AddComponent<BoxCollider>().size = new Vector3(0.1f, 3, 3);
+        GameObject wall = Level.Make("Wall", new Vector3(1, 1.5f, 0), layer: Level.Ground);
+        Level.Box(wall, new Vector3(0.1f, 3, 3));
         Run("0.02");
         Assert.False(PromptShown);
         Run("0.1 LookX=4");

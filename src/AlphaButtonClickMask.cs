@@ -7,14 +7,14 @@ public class AlphaButtonClickMask : MonoBehaviour, ICanvasRaycastFilter
     private bool useDefaultRaycasting;
 
     /// <summary>
-    /// Runs once. GetPixels32 throws UnityException when the texture is not readable. A problem is
-    /// logged, and raycasts then accept the whole rect.
+    /// Runs once. GetPixels32 throws UnityException when the texture is not readable. A problem,
+    /// or an Image with no sprite, is logged, and raycasts then accept the whole rect.
     /// </summary>
     public void Start()
     {
         _image = gameObject.GetComponent<Image>();
 
-        var texture = _image.sprite.texture;
+        var texture = _image.sprite != null ? _image.sprite.texture : null;
 
         if (texture != null)
         {

@@ -99,7 +99,7 @@ public class CharacterMovement : MonoBehaviour
     {
         float height = 0.85f;
         float castRadius = 0.35f;
-        Vector3 downDir = Vector3.up * -1;
+        Vector3 downDir = Vector3.down;
 
         // The ray starts 0.79 up and is 0.85 long, so it reaches 0.06 below the feet.
         castPoints[0] = transform.position + transform.up * (height - 0.06f);
@@ -376,7 +376,7 @@ public class CharacterMovement : MonoBehaviour
         Vector3 predictedPosition = transform.position + velocity * Time.deltaTime;
 
         RaycastHit hit;
-        if (Physics.Raycast(predictedPosition + Vector3.up, Vector3.up * -1, out hit, 10, groundLayers))
+        if (Physics.Raycast(predictedPosition + Vector3.up, Vector3.down, out hit, 10, groundLayers))
         {
             Debug.DrawLine(predictedPosition, hit.point, Color.blue, 2);
             Vector3 localPoint = hit.point - transform.position;

@@ -64,17 +64,17 @@ public class Charcoal_StepByStep : MonoBehaviour
 		// The sphere is parked two units ahead of the charcoal camera, along this object's
 		// forward, during the demo and is restored afterwards.
 		charcoalSphere.position = charcoalCamera.transform.position + transform.forward * 2;
-		cMat.SetColor("_MaskDark", new Color(1, 1, 1, 1));
-		cMat.SetColor("_MaskMid", new Color(0, 0, 0, 0));
-		cMat.SetColor("_MaskLight", new Color(0, 0, 0, 0));
+		cMat.SetColor("_MaskDark", Color.white);
+		cMat.SetColor("_MaskMid", Color.clear);
+		cMat.SetColor("_MaskLight", Color.clear);
 		yield return new WaitForSeconds(1);
-		cMat.SetColor("_MaskDark", new Color(0, 0, 0, 0));
-		cMat.SetColor("_MaskMid", new Color(1, 1, 1, 1));
-		cMat.SetColor("_MaskLight", new Color(0, 0, 0, 0));
+		cMat.SetColor("_MaskDark", Color.clear);
+		cMat.SetColor("_MaskMid", Color.white);
+		cMat.SetColor("_MaskLight", Color.clear);
 		yield return new WaitForSeconds(1);
-		cMat.SetColor("_MaskDark", new Color(0, 0, 0, 0));
-		cMat.SetColor("_MaskMid", new Color(0, 0, 0, 0));
-		cMat.SetColor("_MaskLight", new Color(1, 1, 1, 1));
+		cMat.SetColor("_MaskDark", Color.clear);
+		cMat.SetColor("_MaskMid", Color.clear);
+		cMat.SetColor("_MaskLight", Color.white);
 		yield return new WaitForSeconds(1);
 		cMat.SetColor("_MaskDark", Color.red);
 		cMat.SetColor("_MaskMid", Color.green);

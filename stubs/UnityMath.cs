@@ -140,7 +140,7 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static readonly Color red = new(1, 0, 0), green = new(0, 1, 0), blue = new(0, 0, 1),
-            white = new(1, 1, 1);
+            white = new(1, 1, 1), clear = new(0, 0, 0, 0);
         public override string ToString() => Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
     }
 

@@ -14,7 +14,7 @@ public class WaterSplashPlacer : MonoBehaviour
 
     private void OnParticleCollision(GameObject other)
     {
-        ParticlePhysicsExtensions.GetCollisionEvents(part, other, collisionEvents);
+        part.GetCollisionEvents(other, collisionEvents);
         // Only the first collision event places the splash. The list is reused between calls.
         splash.position = collisionEvents[0].intersection;
     }

@@ -10,10 +10,10 @@ public class EventSystemChecker : MonoBehaviour
         // UI receives input.
         if (FindObjectOfType<EventSystem>() == false)
         {
-            var eventSytem = new GameObject("EventSystem");
-            eventSytem.AddComponent<EventSystem>();
+            var eventSystem = new GameObject("EventSystem");
+            eventSystem.AddComponent<EventSystem>();
 
-            var eventModule = eventSytem.AddComponent<StandaloneInputModule>();
+            var eventModule = eventSystem.AddComponent<StandaloneInputModule>();
             eventModule.forceModuleActive = true;
         }
     }

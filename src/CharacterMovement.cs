@@ -340,13 +340,12 @@ public class CharacterMovement : MonoBehaviour
         float speed = localVelocity.magnitude;
         localVelocity = localVelocity.normalized;
 
-        float dot = turnDot;
-        float num = 32 * airControl * dot * dot * Time.deltaTime;
+        float steerAmount = 32 * airControl * turnDot * turnDot * Time.deltaTime;
 
-        if (dot > 0.01f)
+        if (turnDot > 0.01f)
         {
-            localVelocity.x = Mathf.Abs(localVelocity.x) * speed * moveInput.x * num;
-            localVelocity.z = Mathf.Abs(localVelocity.z) * speed * moveInput.z * num;
+            localVelocity.x = Mathf.Abs(localVelocity.x) * speed * moveInput.x * steerAmount;
+            localVelocity.z = Mathf.Abs(localVelocity.z) * speed * moveInput.z * steerAmount;
             localVelocity.Normalize();
         }
 

@@ -67,6 +67,6 @@ public class CharacterInput : MonoBehaviour
 
     public Sprite LookupSprite(string action)
     {
-        return (lookup.ShowGlyph(player, action));
+        return lookup.ShowGlyph(player, action);
     }
 }

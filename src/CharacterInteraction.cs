@@ -64,7 +64,7 @@ public class CharacterInteraction : MonoBehaviour
         // straight down, e.g. 135 degrees samples 0.5.
         if (angle > 90)
         {
-            dist += lookDownCurve.Evaluate((angle - 90) / (90));
+            dist += lookDownCurve.Evaluate((angle - 90) / 90);
         }
 
         // A direct ray hit is taken first, but a target found by the sphere pass below replaces

@@ -27,7 +27,7 @@ public class SubtitleBlock
         From = from;
         To = to;
         // In seconds. For example, From 1.5 and To 4.0 give 2.5.
-        Length = (to - from);
+        Length = to - from;
         Text = text;
     }
 }

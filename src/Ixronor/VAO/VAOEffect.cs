@@ -1,4 +1,3 @@
-using Ixronor.VAO;
 using UnityEngine;
 
 namespace Ixronor.VAO

@@ -26,8 +26,7 @@ public class CharacterInput : MonoBehaviour
         if (!ReceiveInput) return Vector3.zero;
         // Normalized, so diagonals aren't faster and any partial stick deflection becomes full
         // length.
-        Vector3 input = new Vector3(player.GetAxis("MoveX"), 0, player.GetAxis("MoveZ")).normalized;
-        return input;
+        return new Vector3(player.GetAxis("MoveX"), 0, player.GetAxis("MoveZ")).normalized;
     }
 
     public bool GetAnyButtonDown()

@@ -99,12 +99,11 @@ public class CharacterMovement : MonoBehaviour
     {
         float height = 0.85f;
         float castRadius = 0.35f;
-        Vector3 downDir = Vector3.down;
 
         // The ray starts 0.79 up and is 0.85 long, so it reaches 0.06 below the feet.
         castPoints[0] = transform.position + transform.up * (height - 0.06f);
 
-        if (Physics.Raycast(castPoints[0], downDir, out groundHit, height, groundLayers))
+        if (Physics.Raycast(castPoints[0], Vector3.down, out groundHit, height, groundLayers))
         {
             if (footstep != null) floor = footstep.GetFloor(groundHit);
             return true;
@@ -112,7 +111,7 @@ public class CharacterMovement : MonoBehaviour
 
         castPoints[1] = castPoints[0] + transform.forward * castRadius;
 
-        if (Physics.Raycast(castPoints[1], downDir, out groundHit, height, groundLayers))
+        if (Physics.Raycast(castPoints[1], Vector3.down, out groundHit, height, groundLayers))
         {
             if (footstep != null) floor = footstep.GetFloor(groundHit);
             return true;
@@ -120,7 +119,7 @@ public class CharacterMovement : MonoBehaviour
 
         castPoints[2] = castPoints[0] - transform.forward * castRadius;
 
-        if (Physics.Raycast(castPoints[2], downDir, out groundHit, height, groundLayers))
+        if (Physics.Raycast(castPoints[2], Vector3.down, out groundHit, height, groundLayers))
         {
             if (footstep != null) floor = footstep.GetFloor(groundHit);
             return true;
@@ -128,7 +127,7 @@ public class CharacterMovement : MonoBehaviour
 
         castPoints[3] = castPoints[0] + transform.right * castRadius;
 
-        if (Physics.Raycast(castPoints[3], downDir, out groundHit, height, groundLayers))
+        if (Physics.Raycast(castPoints[3], Vector3.down, out groundHit, height, groundLayers))
         {
             if (footstep != null) floor = footstep.GetFloor(groundHit);
             return true;
@@ -136,7 +135,7 @@ public class CharacterMovement : MonoBehaviour
 
         castPoints[4] = castPoints[0] - transform.right * castRadius;
 
-        if (Physics.Raycast(castPoints[4], downDir, out groundHit, height, groundLayers))
+        if (Physics.Raycast(castPoints[4], Vector3.down, out groundHit, height, groundLayers))
         {
             if (footstep != null) floor = footstep.GetFloor(groundHit);
             return true;
@@ -324,11 +323,9 @@ public class CharacterMovement : MonoBehaviour
             localVelocity.x += addSpeed * moveInput.x;
             localVelocity.z += addSpeed * moveInput.z;
 
-            Vector3 returnUpdate = transform.TransformDirection(localVelocity);
-
             // With little input the accelerated velocity is returned directly and steering is
             // skipped.
-            if (moveInput.magnitude <= 0.1f) return returnUpdate;
+            if (moveInput.magnitude <= 0.1f) return transform.TransformDirection(localVelocity);
         }
 
         float upSpeed = localVelocity.y;

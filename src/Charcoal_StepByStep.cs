@@ -247,7 +247,6 @@ public class Charcoal_StepByStep : MonoBehaviour
 		Matrix4x4 P = GL.GetGPUProjectionMatrix(myCam.projectionMatrix, false) *
 					  myCam.worldToCameraMatrix;
 		Shader.SetGlobalMatrix("_ViewProjection", P);
-		Matrix4x4 PInv = P.inverse;
-		Shader.SetGlobalMatrix("_InverseViewProjection", PInv);
+		Shader.SetGlobalMatrix("_InverseViewProjection", P.inverse);
 	}
 }
